@@ -7,6 +7,7 @@ using Core.Ads;
 using Core.Audio;
 using Evrario.Market;
 using Evrario;
+using UI;
 
 /// <summary>
 /// A tray that can be rerolled for coins, at a price that rises with each paid shuffle, or for a

@@ -416,6 +416,8 @@ public class TensBootstrap : Core.Bootstrap
 
     protected override void AmmendInitList()
     {
+        m_initList.Insert(m_initList.IndexOf(InitScreenManager), InitLevelManager);
+        m_initList.Insert(m_initList.IndexOf(InitScreenManager), InitFullScreenLoading);
         int noAdsInitActionNumber = m_initList.IndexOf(InitAdsCanShowInterstitial);
         if (noAdsInitActionNumber >= 0)
         {
