@@ -107,10 +107,11 @@ public class GridCreator : BaseBehaviour
         }
         CreateBlocks();
 
-        // The endless game resumes from its save at the current undo level.
-        if (LevelManager.Instance.GetLevelNumber() < 0 && LoadGrid(GetCurrentUndo()))
+        // The endless game resumes from its save at the current undo level; the counters count
+        // what the grid starts with.
+        m_startSaved = LevelManager.Instance.GetLevelNumber() < 0 && LoadGrid(GetCurrentUndo());
+        if (m_startSaved || m_effects.Count > 0)
         {
-            m_startSaved = true;
             GameplayEvents.SendGridHasChangedEvent();
         }
     }
@@ -182,7 +183,8 @@ public class GridCreator : BaseBehaviour
             GameplayEvents.SendGridHasChangedEvent();
             return;
         }
-        if (Counter.IsAnimating() || Dice.IsAnimating() || ScoreBar.IsAnimating())
+        // While the tutorial freezes gameplay the turn stays open, so its ten waits too.
+        if (Counter.IsAnimating() || Dice.IsAnimating() || ScoreBar.IsAnimating() || FTUE.FreezeGameplay())
         {
             return;
         }
@@ -298,6 +300,7 @@ public class GridCreator : BaseBehaviour
     private void HandleUndo(int undoLevel)
     {
         LoadGrid(undoLevel);
+        GameplayEvents.SendGridHasChangedEvent();
     }
 
     private bool LoadGrid(int undoLevel)

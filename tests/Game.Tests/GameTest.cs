@@ -47,7 +47,7 @@ public abstract class GameTest : IDisposable
     /// </summary>
     protected void Boot(bool tutorialDone = true)
     {
-        if (tutorialDone)
+        if (tutorialDone && !PlayerPrefs.HasKey("bucket_BUCKET_FTUE"))
         {
             PlayerPrefs.SetString("bucket_BUCKET_FTUE", "{\"ftue_completed\":\"True\",\"ftue_rotate_completed\":\"True\"}");
         }

@@ -1,0 +1,105 @@
+using Core.Utils;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests : GameTest
+{
+    private static GridCreator Grid()
+    {
+        return Object.FindObjectOfType<GridCreator>();
+    }
+
+    [Fact]
+    public void J20_FirstPlayTutorialRunsToCompletion()
+    {
+        Boot(false);
+        Command("drag 0 0 0");
+        Assert.Equal(3, Grid().GetTray().GetDiceGroups().Length);
+        Command("drag 1 2 1");
+        Command("click");
+        Command("drag 0 4 2");
+        Assert.Equal(3, Grid().GetGrid()[2][4].GetDice().GetNumber());
+        Command("click");
+        Assert.Equal(3, Grid().GetScore());
+        Command("drag 2 4 4");
+        Assert.Empty(Grid().GetTray().GetDiceGroups());
+        Command("undo");
+        Assert.Null(Grid().GetGrid()[4][4].GetDice());
+        Assert.False(LevelManager.Instance.GetFTUECompeleted());
+        Command("click");
+        Assert.True(LevelManager.Instance.GetFTUECompeleted());
+        Command("drag 2 4 4");
+        Assert.Equal(3, Grid().GetTray().GetDiceGroups().Length);
+    }
+
+    [Fact]
+    public void J21_RotateTutorialConditions()
+    {
+        Boot();
+        Command("play -1");
+        PlayerPrefs.SetInt("TurnsCompleted", 10);
+        Assert.False(RotateTutorial.DoesMeetRotateTutorialConditions());
+        PlayerPrefs.SetInt("TurnsCompleted", 11);
+        SaveDataManager.SetBool("ftue_rotate_completed", false);
+        Assert.True(RotateTutorial.DoesMeetRotateTutorialConditions());
+        SaveDataManager.SetBool("rotate_pressed", true);
+        Assert.False(RotateTutorial.DoesMeetRotateTutorialConditions());
+    }
+
+    private static Vector2Int FirstOpenCell()
+    {
+        GridPiece[][] cells = Grid().GetGrid();
+        for (int y = 0; y < cells.Length; y++)
+        {
+            for (int x = 0; x < cells[y].Length; x++)
+            {
+                if (Grid().IsPointOverGridPiece(cells[y][x].transform.position) != null)
+                {
+                    return new Vector2Int(x, y);
+                }
+            }
+        }
+        return new Vector2Int(-1, -1);
+    }
+
+    [Fact]
+    public void J21_RotateTutorialSteps()
+    {
+        Boot();
+        SaveDataManager.SetBool("ftue_rotate_completed", false);
+        PlayerPrefs.SetInt("TurnsCompleted", 11);
+        Command("play -1");
+        Command("drag 0 0 0");
+        Command("drag 1 0 2");
+        Command("drag 2 3 4");
+        Transform tutorial = Object.FindObjectOfType<RotateTutorial>().transform;
+        Assert.True(tutorial.Find("step0").gameObject.activeSelf);
+        DiceGroup group = Grid().GetTray().GetDiceGroups()[0];
+        Assert.Equal(DiceGroup.Shape.DOUBLE, group.GetState().shape);
+        Assert.Equal(1, group.GetState().rotation);
+        Command("rotate 0");
+        Assert.Equal(2, group.GetState().rotation);
+        Assert.True(tutorial.Find("step1").gameObject.activeSelf);
+        Command("drag 1 3 3");
+        Assert.Equal(3, Grid().GetTray().GetDiceGroups().Length);
+        Vector2Int cell = FirstOpenCell();
+        Command("drag 0 " + (cell.x + 1) + " " + cell.y);
+        Assert.NotNull(Grid().GetGrid()[cell.y][cell.x].GetDice());
+        Assert.True(tutorial.Find("step2").gameObject.activeSelf);
+        Command("rotate-continue");
+        Assert.False(tutorial.Find("step2").gameObject.activeSelf);
+        Assert.False(RotateTutorial.IsActive);
+    }
+
+    [Fact]
+    public void J22_UpgradeMessageOpensTheLinkAndTheChallengeScreen()
+    {
+        Boot();
+        Command("play -1");
+        Command("upgrade");
+        Assert.True(Object.FindObjectOfType<FTUE>().transform.Find("UpgradePopup").gameObject.activeSelf);
+        Command("upgrade-ok");
+        Assert.Equal(EmbededCoreConfig.NATIVE_SHARE_LINK, Host.LastOpenedUrl);
+        Assert.StartsWith("ChallengeScreen", MonoSingleton<UI.ScreenManager>.Instance.GetCurrentScreen().name);
+    }
+}
