@@ -21,6 +21,8 @@ public static class Program
             if (args[i] == "--data") Host.DataFolder = args[i + 1];
         }
         TensScene.Build();
+        // The server's setting for the shuffle button: for a rewarded ad instead of coins.
+        TensGameSettingsManager.Instance.GetGameSettings().shuffleSettings.usesCoins = Array.IndexOf(args, "--shuffle-for-ads") < 0;
         Host.Step(SETTLE_FRAMES);
         Console.WriteLine(Describe());
         string line;

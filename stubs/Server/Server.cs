@@ -11,28 +11,28 @@ namespace Kanga
     {
         private const string LAST_VERSION_KEY = "kanga_last_version";
 
-        private bool m_versionChecked;
         private bool m_isNewVersion;
         private int m_flushes;
 
         /// <summary>
-        /// Whether the version last run on this device differs from this one. Worked out on the first
-        /// read, which then stores this version, so it stays the same for the whole session.
+        /// Whether the version last run on this device differs from this one. Worked out when the
+        /// client starts, which then stores this version, so it stays the same for the session.
         /// </summary>
         public bool IsNewVersion
         {
             get
             {
-                if (!m_versionChecked)
-                {
-                    string lastVersion = PlayerPrefs.GetString(LAST_VERSION_KEY, "");
-                    m_isNewVersion = lastVersion != global::Utils.EmbededVersion.Version;
-                    PlayerPrefs.SetString(LAST_VERSION_KEY, global::Utils.EmbededVersion.Version);
-                    m_versionChecked = true;
-                    Log("Version " + global::Utils.EmbededVersion.Version + ", last run " + (lastVersion == "" ? "none" : lastVersion) + ", new: " + m_isNewVersion);
-                }
                 return m_isNewVersion;
             }
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            string lastVersion = PlayerPrefs.GetString(LAST_VERSION_KEY, "");
+            m_isNewVersion = lastVersion != global::Utils.EmbededVersion.Version;
+            PlayerPrefs.SetString(LAST_VERSION_KEY, global::Utils.EmbededVersion.Version);
+            Log("Version " + global::Utils.EmbededVersion.Version + ", last run " + (lastVersion == "" ? "none" : lastVersion) + ", new: " + m_isNewVersion);
         }
 
         public void BootStrap()
