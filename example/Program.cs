@@ -35,9 +35,10 @@ public static class Program
             {
                 if (!Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries))) return 0;
             }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException)
+            catch (Exception e)
             {
-                Console.WriteLine("! " + e.Message);
+                // A command for a button the screen does not show fails here, and the session goes on.
+                Console.WriteLine("! " + e.GetType().Name + ": " + e.Message);
             }
             Console.WriteLine(Describe());
         }

@@ -43,11 +43,5 @@ namespace Evrario.Market
         {
             return MarketStore.Load<List<string>>(PURCHASES_KEY).Contains(product.productCode);
         }
-
-        public bool HasItem(string itemId)
-        {
-            int owned;
-            return MarketStore.Load<Dictionary<string, int>>(INVENTORY_KEY).TryGetValue(itemId, out owned) && owned > 0;
-        }
     }
 }

@@ -3,117 +3,75 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public sealed class WaitForSeconds
 {
-    public class YieldInstruction { }
+    internal readonly float m_Seconds;
+    public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+}
 
-    public sealed class WaitForSeconds : YieldInstruction
+// Runs as a nested enumerator: waits a frame at a time until the predicate holds.
+public sealed class WaitUntil : IEnumerator
+{
+    readonly Func<bool> m_Predicate;
+    public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+    object IEnumerator.Current => null;
+    bool IEnumerator.MoveNext() => !m_Predicate();
+    void IEnumerator.Reset() { }
+}
+
+// A running coroutine: a stack of enumerators (nested IEnumerators run inside their parent).
+public sealed class Coroutine
+{
+    internal readonly MonoBehaviour m_Owner;
+    readonly Stack<IEnumerator> m_Stack = new();
+    int m_YieldFrame;
+    float m_Seconds, m_Elapsed;
+    internal bool m_Done;
+
+    internal Coroutine(MonoBehaviour owner, IEnumerator routine)
     {
-        internal readonly float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+        m_Owner = owner;
+        m_Stack.Push(routine);
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
+    // Called once per frame (coroutine phase): is this coroutine ready to continue?
+    internal bool IsDue()
     {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
-    // A running coroutine: a stack of enumerators (nested IEnumerators run inside their parent).
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
-        readonly Stack<IEnumerator> m_Stack = new();
-        readonly List<Coroutine> m_Waiters = new();
-        Coroutine m_WaitingFor;
-        int m_YieldFrame;
-        float m_Seconds, m_Elapsed;
-        internal bool m_Done, m_Finished;
-
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        if (m_Done || Time.frameCount <= m_YieldFrame) return false;
+        if (m_Seconds > 0)
         {
-            m_Owner = owner;
-            m_Root = routine;
-            m_Stack.Push(routine);
+            m_Elapsed += Time.deltaTime;
+            if (m_Elapsed + 1e-5f < m_Seconds) return false;
+            m_Seconds = 0;
         }
+        return true;
+    }
 
-        internal void Stop() { m_Done = true; m_WaitingFor = null; }
-
-        // Called once per frame (coroutine phase): is this coroutine ready to continue?
-        internal bool IsDue()
+    internal void Advance()
+    {
+        while (!m_Done)
         {
-            if (m_Done || m_WaitingFor != null || Time.frameCount <= m_YieldFrame) return false;
-            if (m_Seconds > 0)
+            if (m_Owner.m_Destroyed || m_Stack.Count == 0) { m_Done = true; return; }
+            var top = m_Stack.Peek();
+            bool more;
+            try { more = top.MoveNext(); }
+            catch { m_Done = true; throw; }
+            if (!more) { m_Stack.Pop(); continue; }
+            m_YieldFrame = Time.frameCount;
+            switch (top.Current)
             {
-                m_Elapsed += Time.deltaTime;
-                if (m_Elapsed + 1e-5f < m_Seconds) return false;
-                m_Seconds = 0;
+                case IEnumerator nested:
+                    m_Stack.Push(nested);
+                    continue;
+                case WaitForSeconds wait:
+                    m_Seconds = wait.m_Seconds;
+                    m_Elapsed = 0;
+                    return;
+                default:
+                    return;   // null and anything else: next frame
             }
-            return true;
-        }
-
-        internal void Advance()
-        {
-            while (!m_Done)
-            {
-                if (m_Owner.m_Destroyed) { Stop(); return; }
-                if (m_Stack.Count == 0) { Finish(); return; }
-                var top = m_Stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch { Stop(); throw; }
-                if (!more) { m_Stack.Pop(); continue; }
-                object yielded = top.Current;
-                m_YieldFrame = Time.frameCount;
-                switch (yielded)
-                {
-                    case IEnumerator nested:
-                        m_Stack.Push(nested);
-                        continue;
-                    case Coroutine other:
-                        if (other.m_Finished) continue;
-                        m_WaitingFor = other;
-                        other.m_Waiters.Add(this);
-                        return;
-                    case WaitForSeconds wait:
-                        m_Seconds = wait.m_Seconds;
-                        m_Elapsed = 0;
-                        return;
-                    default:
-                        return;   // null and anything else: next frame
-                }
-            }
-        }
-
-        void Finish()
-        {
-            m_Done = m_Finished = true;
-            foreach (var waiter in m_Waiters.ToArray())
-            {
-                if (!ReferenceEquals(waiter.m_WaitingFor, this)) continue;
-                waiter.m_WaitingFor = null;
-                waiter.Advance();
-            }
-            m_Waiters.Clear();
         }
     }
 }

@@ -5,49 +5,39 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class JsonUtility
 {
-    public static class JsonUtility
+    static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions
     {
-        static readonly JsonSerializerOptions s_Compact = MakeOptions(false), s_Pretty = MakeOptions(true);
+        IncludeFields = true,
+        IgnoreReadOnlyFields = true,
+        AllowTrailingCommas = true,
+        ReadCommentHandling = JsonCommentHandling.Skip,
+        NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+        TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { FieldsOnly } },
+    };
 
-        static JsonSerializerOptions MakeOptions(bool pretty) => new JsonSerializerOptions
-        {
-            IncludeFields = true,
-            IgnoreReadOnlyFields = true,
-            WriteIndented = pretty,
-            AllowTrailingCommas = true,
-            ReadCommentHandling = JsonCommentHandling.Skip,
-            NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
-            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { FieldsOnly } },
-        };
-
-        // Keep public instance fields (not [NonSerialized]) and add private [SerializeField] ones; drop properties.
-        static void FieldsOnly(JsonTypeInfo info)
-        {
-            if (info.Kind != JsonTypeInfoKind.Object) return;
-            for (int i = info.Properties.Count - 1; i >= 0; i--)
-                if (info.Properties[i].AttributeProvider is not FieldInfo f || f.IsDefined(typeof(NonSerializedAttribute), false))
-                    info.Properties.RemoveAt(i);
-            for (var t = info.Type; t != null && t != typeof(object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.NonPublic))
-                {
-                    if (!f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
-                    var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-                    var field = f;
-                    p.Get = o => field.GetValue(o);
-                    p.Set = (o, v) => field.SetValue(o, v);
-                    info.Properties.Add(p);
-                }
-        }
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) =>
-            obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? s_Pretty : s_Compact);
-
-        public static T FromJson<T>(string json) =>
-            string.IsNullOrWhiteSpace(json) ? default : JsonSerializer.Deserialize<T>(json, s_Compact);
-        public static object FromJson(string json, Type type) =>
-            string.IsNullOrWhiteSpace(json) ? null : JsonSerializer.Deserialize(json, type, s_Compact);
+    // Keep public instance fields (not [NonSerialized]) and add private [SerializeField] ones; drop properties.
+    static void FieldsOnly(JsonTypeInfo info)
+    {
+        if (info.Kind != JsonTypeInfoKind.Object) return;
+        for (int i = info.Properties.Count - 1; i >= 0; i--)
+            if (info.Properties[i].AttributeProvider is not FieldInfo f || f.IsDefined(typeof(NonSerializedAttribute), false))
+                info.Properties.RemoveAt(i);
+        for (var t = info.Type; t != null && t != typeof(object); t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (!f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
+                var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+                var field = f;
+                p.Get = o => field.GetValue(o);
+                p.Set = (o, v) => field.SetValue(o, v);
+                info.Properties.Add(p);
+            }
     }
+
+    public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), s_Options);
+    public static T FromJson<T>(string json) => string.IsNullOrWhiteSpace(json) ? default : JsonSerializer.Deserialize<T>(json, s_Options);
 }

@@ -3,62 +3,53 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class PlayerPrefs
 {
-    public static class PlayerPrefs
+    sealed class Store
     {
-        sealed class Store
+        public Dictionary<string, int> ints { get; set; } = new();
+        public Dictionary<string, string> strings { get; set; } = new();
+    }
+
+    static Store s_Store;
+    static string s_Folder;
+
+    static string FilePath => Path.Combine(s_Folder, "prefs.json");
+
+    // Loaded from the file on first use, and again when the data folder changes.
+    static Store Data
+    {
+        get
         {
-            public Dictionary<string, int> ints { get; set; } = new();
-            public Dictionary<string, float> floats { get; set; } = new();
-            public Dictionary<string, string> strings { get; set; } = new();
-        }
-
-        static Store s_Store;
-        static string s_Folder;
-
-        static string FilePath => Path.Combine(s_Folder, "prefs.json");
-
-        static Store Data
-        {
-            get
+            string folder = Host.DataFolder;
+            if (s_Store == null || s_Folder != folder)
             {
-                string folder = Host.DataFolder;
-                if (s_Store == null || s_Folder != folder)
-                {
-                    s_Folder = folder;
-                    s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) ?? new Store() : new Store();
-                    s_Store.ints ??= new(); s_Store.floats ??= new(); s_Store.strings ??= new();
-                }
-                return s_Store;
+                s_Folder = folder;
+                s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) ?? new Store() : new Store();
+                s_Store.ints ??= new(); s_Store.strings ??= new();
             }
+            return s_Store;
         }
+    }
 
-        internal static void Drop() { s_Store = null; s_Folder = null; }
+    internal static void Drop() { s_Store = null; s_Folder = null; }
 
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
+    public static int GetInt(string key, int defaultValue) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
+    public static string GetString(string key) => GetString(key, "");
+    public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
+    public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
 
-        public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; Save(); }
-        public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value ?? ""; Save(); }
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { var d = Data; d.ints.Clear(); d.floats.Clear(); d.strings.Clear(); Save(); }
+    public static void SetInt(string key, int value) { Data.strings.Remove(key); Data.ints[key] = value; Save(); }
+    public static void SetString(string key, string value) { Data.ints.Remove(key); Data.strings[key] = value ?? ""; Save(); }
 
-        static void Remove(string key) { var d = Data; d.ints.Remove(key); d.floats.Remove(key); d.strings.Remove(key); }
-
-        public static void Save()
-        {
-            var data = Data;
-            Directory.CreateDirectory(s_Folder);
-            string tmp = FilePath + ".tmp";
-            File.WriteAllText(tmp, JsonSerializer.Serialize(data, new JsonSerializerOptions { WriteIndented = true }));
-            File.Move(tmp, FilePath, true);
-        }
+    static void Save()
+    {
+        var data = Data;
+        Directory.CreateDirectory(s_Folder);
+        string tmp = FilePath + ".tmp";
+        File.WriteAllText(tmp, JsonSerializer.Serialize(data, new JsonSerializerOptions { WriteIndented = true }));
+        File.Move(tmp, FilePath, true);
     }
 }
