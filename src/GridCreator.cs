@@ -39,7 +39,7 @@ public class GridCreator : BaseBehaviour
     }
 
     private GridPiece[][] m_grid;
-    private readonly List<Effect> m_effects = new List<Effect>();
+    private readonly List<GridPiece> m_blockPieces = new List<GridPiece>();
     private readonly List<Effect> m_actedThisTurn = new List<Effect>();
 
     private bool m_turnInProgress;
@@ -71,9 +71,9 @@ public class GridCreator : BaseBehaviour
         GameplayEvents.Save -= HandleSave;
         GameplayEvents.Undo -= HandleUndo;
         GameplayEvents.Restart -= HandleRestart;
-        for (int i = 0; i < m_effects.Count; i++)
+        for (int i = 0; i < m_blockPieces.Count; i++)
         {
-            m_effects[i].Cleanup();
+            m_blockPieces[i].GetEffect().Cleanup();
         }
     }
 
@@ -110,7 +110,7 @@ public class GridCreator : BaseBehaviour
         // The endless game resumes from its save at the current undo level; the counters count
         // what the grid starts with.
         m_startSaved = LevelManager.Instance.GetLevelNumber() < 0 && LoadGrid(GetCurrentUndo());
-        if (m_startSaved || m_effects.Count > 0)
+        if (m_startSaved || m_blockPieces.Count > 0)
         {
             GameplayEvents.SendGridHasChangedEvent();
         }
@@ -144,7 +144,7 @@ public class GridCreator : BaseBehaviour
             GridPiece piece = m_grid[template.y][template.x];
             effect.Initialize(piece, template);
             piece.SetEffect(effect);
-            m_effects.Add(effect);
+            m_blockPieces.Add(piece);
             m_ftue.CheckSeenBlockType(piece);
         }
     }
@@ -162,9 +162,9 @@ public class GridCreator : BaseBehaviour
         {
             return;
         }
-        for (int i = 0; i < m_effects.Count; i++)
+        for (int i = 0; i < m_blockPieces.Count; i++)
         {
-            if (m_effects[i].IsActive())
+            if (m_blockPieces[i].GetEffect().IsActive())
             {
                 return;
             }
@@ -197,10 +197,10 @@ public class GridCreator : BaseBehaviour
     private bool BeginEffects()
     {
         bool begun = false;
-        for (int i = 0; i < m_effects.Count; i++)
+        for (int i = 0; i < m_blockPieces.Count; i++)
         {
-            Effect effect = m_effects[i];
-            GridPiece piece = FindPiece(effect);
+            GridPiece piece = m_blockPieces[i];
+            Effect effect = piece.GetEffect();
             if (m_actedThisTurn.Contains(effect) || piece.GetDice() == null || piece.WarpInPending())
             {
                 continue;
@@ -214,21 +214,6 @@ public class GridCreator : BaseBehaviour
             }
         }
         return begun;
-    }
-
-    private GridPiece FindPiece(Effect effect)
-    {
-        for (int y = 0; y < m_height; y++)
-        {
-            for (int x = 0; x < m_width; x++)
-            {
-                if (m_grid[y][x].GetEffect() == effect)
-                {
-                    return m_grid[y][x];
-                }
-            }
-        }
-        return null;
     }
 
     public void OnEffectEnded(GridPiece piece)

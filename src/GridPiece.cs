@@ -217,11 +217,6 @@ public class GridPiece : BaseBehaviour
         return m_animator;
     }
 
-    public Vector2Int GetGridPosition()
-    {
-        return new Vector2Int(m_x, m_y);
-    }
-
     public int GetGridIndex()
     {
         return m_y * m_grid.GetGrid()[0].Length + m_x;

@@ -35,7 +35,8 @@ namespace Core.Debugging
             {
                 return;
             }
-            string featureName = feature < (int)Feature.UI + 1 ? ((Feature)feature).ToString() : (s_systems != null ? Enum.GetName(s_systems, feature) : null) ?? feature.ToString();
+            // Features past the framework's own are named by the game's systems list.
+            string featureName = Enum.IsDefined(typeof(Feature), feature) || s_systems == null ? ((Feature)feature).ToString() : Enum.GetName(s_systems, feature);
             string line = "[" + severity + "] " + featureName + ": " + text;
             Console.WriteLine(line);
             if (s_file == null)
