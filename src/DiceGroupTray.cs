@@ -300,6 +300,19 @@ public class DiceGroupTray : BaseBehaviour
 		return diceFound;
 	}
 
+	public bool HasSave(int undoLevel)
+	{
+		int levelNum = MonoSingleton<LevelManager>.Instance.GetLevelNumber();
+		for (int i = 0; i < m_spawnPoints.Length; ++i)
+		{
+			if (!string.IsNullOrEmpty(GamePlaySaveManager.GetString("tray_state_", i.ToString() + levelNum + undoLevel, string.Empty)))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
 	public DiceGroup[] GetDiceGroups()
 	{
 		return m_diceGroups.ToArray();

@@ -46,6 +46,7 @@ public class GridCreator : BaseBehaviour
     private bool m_checkEffects;
     private bool m_gridChangeSent;
     private bool m_startSaved;
+    private bool m_checkResumed;
 
     /// <summary>
     /// While the bomb waits for a counter click, the pieces stay put.
@@ -110,6 +111,7 @@ public class GridCreator : BaseBehaviour
         // The endless game resumes from its save at the current undo level; the counters count
         // what the grid starts with.
         m_startSaved = LevelManager.Instance.GetLevelNumber() < 0 && LoadGrid(GetCurrentUndo());
+        m_checkResumed = m_startSaved;
         if (m_startSaved || m_blockPieces.Count > 0)
         {
             GameplayEvents.SendGridHasChangedEvent();
@@ -157,6 +159,12 @@ public class GridCreator : BaseBehaviour
             // A first save of the start, after every piece has spawned, for the first undo.
             m_startSaved = true;
             GameplayEvents.SendSaveEvent(GetCurrentUndo());
+        }
+        if (m_checkResumed)
+        {
+            // A resumed game may have been left with no moves; its tray has spawned by now.
+            m_checkResumed = false;
+            CheckNoMovesLeft();
         }
         if (!m_turnInProgress)
         {
@@ -248,9 +256,12 @@ public class GridCreator : BaseBehaviour
         GameplayEvents.SendTurnCompleteEvent();
         m_tray.SpawnDiceGroups();
         GameplayEvents.SendSaveEvent(undoLevel);
+        CheckNoMovesLeft();
+    }
 
-        DiceGroup[] groups = m_tray.GetDiceGroups();
-        if (groups.Length > 0 && IsGameOver(groups))
+    private void CheckNoMovesLeft()
+    {
+        if (IsGameOver(m_tray.GetDiceGroups()))
         {
             GameplayEvents.SendNoMovesLeftEvent();
         }
@@ -363,7 +374,8 @@ public class GridCreator : BaseBehaviour
                 }
             }
         }
-        return true;
+        // Nothing to place is no game over.
+        return groups.Length > 0;
     }
 
     private bool Fits(DiceGroup.PopulatedSpaces spaces, int x, int y)

@@ -108,6 +108,8 @@ public class UndoButton : BaseBehaviour
 {
     [SerializeField]
     private Button m_button;
+    [SerializeField]
+    private DiceGroupTray m_tray;
 
     protected override void Awake()
     {
@@ -136,14 +138,15 @@ public class UndoButton : BaseBehaviour
 
     public void OnClicked()
     {
-        if (!m_button.interactable)
+        string level = LevelManager.Instance.GetLevelNumber().ToString();
+        int numLevels = TensGameSettingsManager.Instance.GetGameSettings().numUndos + 1;
+        int undoLevel = (SaveDataManager.GetInt("current_undo", level, 0) + numLevels - 1) % numLevels;
+        // Undo only steps back to a turn that was saved.
+        if (!m_button.interactable || !m_tray.HasSave(undoLevel))
         {
             return;
         }
         Disable();
-        string level = LevelManager.Instance.GetLevelNumber().ToString();
-        int numLevels = TensGameSettingsManager.Instance.GetGameSettings().numUndos + 1;
-        int undoLevel = (SaveDataManager.GetInt("current_undo", level, 0) + numLevels - 1) % numLevels;
         SaveDataManager.SetInt("current_undo", level, undoLevel);
         GameplayEvents.SendUndoEvent(undoLevel);
     }

@@ -276,6 +276,16 @@ public class PlayTests : GameTest
         Assert.Equal(tray, Tray.GetDiceGroups().Select(g => g.GetState().shape));
     }
 
+    [Fact]
+    public void J15_UndoBeforeAnyTurnLeavesTheShuffledTray()
+    {
+        Start();
+        Command("shuffle");
+        DiceGroup[] tray = Tray.GetDiceGroups();
+        Command("undo");
+        Assert.Equal(tray, Tray.GetDiceGroups());
+    }
+
     /// <summary>Grid of threes with holes at (0,0) and (2,0); the single fills (0,0) and no pair fits.</summary>
     private void NoMovesLeft()
     {
@@ -316,6 +326,17 @@ public class PlayTests : GameTest
         Assert.All(Grid.GetGrid().SelectMany(r => r), p => Assert.Null(p.GetDice()));
         Assert.Equal(3, Tray.GetDiceGroups().Length);
         Assert.Equal(0, Score);
+    }
+
+    [Fact]
+    public void J16_AGameLeftWithNoMovesOffersTheBombWhenResumed()
+    {
+        NoMovesLeft();
+        Host.Reset();
+        Boot(true);
+        Level.shapeProbabilities = new float[] { 0, 1, 0 };
+        Command("play -1");
+        Assert.Equal("PopUpContinue(Clone)", Popup);
     }
 
     [Fact]

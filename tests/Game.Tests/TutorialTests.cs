@@ -33,6 +33,19 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
+    public async System.Threading.Tasks.Task J17_ShufflingTheTutorialsEmptyTrayReturns()
+    {
+        Boot(false);
+        Command("drag 1 2 1");
+        Command("click");
+        Command("drag 0 4 2");
+        Command("click");
+        Command("drag 2 4 4");
+        await System.Threading.Tasks.Task.Run(() => Command("shuffle")).WaitAsync(System.TimeSpan.FromSeconds(10));
+        Assert.Empty(Grid().GetTray().GetDiceGroups());
+    }
+
+    [Fact]
     public void J21_RotateTutorialConditions()
     {
         Boot();
