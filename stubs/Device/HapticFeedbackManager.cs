@@ -1,5 +1,6 @@
 // Stand-in for the device's haptic engine (taptic / vibrator): each vibration it would make is
-// written to the Debugger log as "Vibrate <kind>".
+// written to the Debugger log as "Vibrate <kind>". There is no vibration switch here, so a forced
+// trigger vibrates like any other.
 using Core.Debugging;
 
 namespace Core.Utils
@@ -7,11 +8,6 @@ namespace Core.Utils
     public static class HapticFeedbackManager
     {
         public enum Type { SELECTION, LIGHT_IMPACT, MEDIUM_IMPACT, HEAVY_IMPACT }
-
-        /// <summary>
-        /// Setting: the vibration switch. When off, only forced triggers vibrate.
-        /// </summary>
-        public static bool s_enabled = true;
 
         public static readonly HapticImpact SELECTION_HAPTIC = new HapticImpact(Type.SELECTION);
         public static readonly HapticImpact LIGHT_IMPACT_HAPTIC = new HapticImpact(Type.LIGHT_IMPACT);
@@ -30,7 +26,7 @@ namespace Core.Utils
 
             public void Trigger(bool force = false)
             {
-                Vibrate(m_type.ToString(), force);
+                Vibrate(m_type.ToString());
             }
         }
 
@@ -40,16 +36,13 @@ namespace Core.Utils
 
             public void Trigger(Type type, bool force = false)
             {
-                Vibrate("NOTIFICATION " + type, force);
+                Vibrate("NOTIFICATION " + type);
             }
         }
 
-        private static void Vibrate(string kind, bool force)
+        private static void Vibrate(string kind)
         {
-            if (s_enabled || force)
-            {
-                Debugger.Log("Vibrate " + kind, Debugger.Severity.MESSAGE, (int)Debugger.Feature.HAPTICS);
-            }
+            Debugger.Log("Vibrate " + kind, Debugger.Severity.MESSAGE, (int)Debugger.Feature.HAPTICS);
         }
     }
 }

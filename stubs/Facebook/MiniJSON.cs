@@ -1,14 +1,5 @@
-// Stand-in for the JSON helper shipped with the Facebook SDK: one small serializer so that
-// `using Facebook.MiniJSON;` compiles; it hands the work to System.Text.Json.
-using System.Text.Json;
-
+// Stand-in for the JSON helper shipped with the Facebook SDK: the game only names its namespace
+// (`using Facebook.MiniJSON;`), so the namespace is all there is.
 namespace Facebook.MiniJSON
 {
-    public static class Json
-    {
-        public static string Serialize(object obj)
-        {
-            return JsonSerializer.Serialize(obj, new JsonSerializerOptions { IncludeFields = true });
-        }
-    }
 }

@@ -83,7 +83,6 @@ public class BlockTests : GameTest
         Single(grid, 4);
         Command("drag 0 4 0");
         Assert.Null(grid.GetGrid()[0][4].GetDice());
-        Dice dice = Object.FindObjectOfType<Dice>();
         GridPiece target = null;
         foreach (GridPiece[] row in grid.GetGrid())
         {

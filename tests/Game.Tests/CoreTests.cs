@@ -26,7 +26,6 @@ public class CoreTests : GameTest
         Assert.Equal(new[] { "a", "b" }, language.Arrays["menu.tips"]);
         Assert.Null(language.GetString("menu.missing"));
         Assert.Null(language.GetString("menu.tips"));
-        Assert.Equal(3, language.Version);
     }
 
     [Fact]

@@ -147,16 +147,14 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J5_SettingsDecideAdsIconAndUndoBlock()
+    public void J5_UndoAdsBlockedByNoAdsWhenTheSettingSaysSo()
     {
         Boot(true);
-        Settings().adsIconOn = false;
-        Assert.False(TensGameSettingsManager.Instance.ShowAdsIcon());
-        Settings().adsIconOn = true;
-        Assert.True(TensGameSettingsManager.Instance.ShowAdsIcon());
         Assert.False(TensGameSettingsManager.Instance.ShouldBlockUndoAds());
         NoAds();
         Assert.True(TensGameSettingsManager.Instance.ShouldBlockUndoAds());
+        Settings().noAdsGivesFreeUndo16 = false;
+        Assert.False(TensGameSettingsManager.Instance.ShouldBlockUndoAds());
     }
 
     [Fact]

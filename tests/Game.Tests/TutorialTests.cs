@@ -50,12 +50,18 @@ public class TutorialTests : GameTest
     {
         Boot();
         Command("play -1");
+        SaveDataManager.SetBool("ftue_rotate_completed", false);
         PlayerPrefs.SetInt("TurnsCompleted", 10);
         Assert.False(RotateTutorial.DoesMeetRotateTutorialConditions());
         PlayerPrefs.SetInt("TurnsCompleted", 11);
-        SaveDataManager.SetBool("ftue_rotate_completed", false);
         Assert.True(RotateTutorial.DoesMeetRotateTutorialConditions());
+        LevelManager.Instance.SetCurrentLevel(0);
+        Assert.False(RotateTutorial.DoesMeetRotateTutorialConditions());
+        LevelManager.Instance.SetCurrentLevel(-1);
         SaveDataManager.SetBool("rotate_pressed", true);
+        Assert.False(RotateTutorial.DoesMeetRotateTutorialConditions());
+        SaveDataManager.SetBool("rotate_pressed", false);
+        SaveDataManager.SetBool("ftue_rotate_completed", true);
         Assert.False(RotateTutorial.DoesMeetRotateTutorialConditions());
     }
 
