@@ -83,7 +83,8 @@ public class FTUE : Core.Utils.BaseBehaviour
         {
             // Seeds the saved tray so the tutorial always deals the same three groups. The key is
             // the group index, then the level, then "0". For example, group 1 on level -1 gives
-            // "1-10".
+            // "1-10". An unfinished tutorial starts again from undo level 0, where the tray loads it.
+            Core.Utils.SaveDataManager.SetInt("current_undo", Core.Utils.MonoSingleton<LevelManager>.Instance.GetLevelNumber().ToString(), 0);
             string[] trays = { "{\"shape\":0,\"diceNumbers\":[3],\"rotation\":0}", "{\"shape\":2,\"diceNumbers\":[4,3,4],\"rotation\":3}", "{\"shape\":1,\"diceNumbers\":[2,6],\"rotation\":1}", };
             for (int i = 0; i < NUM_TRAY_GROUPS; i++)
             {

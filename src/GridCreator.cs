@@ -108,9 +108,9 @@ public class GridCreator : BaseBehaviour
         }
         CreateBlocks();
 
-        // The endless game resumes from its save at the current undo level; the counters count
-        // what the grid starts with.
-        m_startSaved = LevelManager.Instance.GetLevelNumber() < 0 && LoadGrid(GetCurrentUndo());
+        // The endless game resumes from its save at the current undo level, an unfinished tutorial
+        // from an empty grid; the counters count what the grid starts with.
+        m_startSaved = LevelManager.Instance.GetLevelNumber() < 0 && LevelManager.Instance.GetFTUECompeleted() && LoadGrid(GetCurrentUndo());
         m_checkResumed = m_startSaved;
         if (m_startSaved || m_blockPieces.Count > 0)
         {

@@ -58,8 +58,9 @@ public class ScoreBar : BaseBehaviour
         base.Start();
         string level = LevelManager.Instance.GetLevelNumber().ToString();
         m_highScore = SaveDataManager.GetInt(HIGH_SCORE_KEY, level, 0);
-        // The endless game resumes its score from the save at the current undo level.
-        if (LevelManager.Instance.GetLevelNumber() < 0)
+        // The endless game resumes its score from the save at the current undo level, an
+        // unfinished tutorial from 0.
+        if (LevelManager.Instance.GetLevelNumber() < 0 && LevelManager.Instance.GetFTUECompeleted())
         {
             HandleUndo(SaveDataManager.GetInt("current_undo", level, 0));
         }

@@ -33,6 +33,26 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
+    public void J20_ATutorialLeftPartWayBeginsAgainAndRunsToItsEnd()
+    {
+        Boot(false);
+        Command("drag 1 2 1");
+        Command("click");
+        Command("drag 0 4 2");
+        Command("click");
+        Host.Reset();
+        Boot(false);
+        Assert.Equal(0, Grid().GetScore());
+        Assert.All(Grid().GetGrid(), row => Assert.All(row, p => Assert.Null(p.GetDice())));
+        Assert.Equal(new[] { 1, 3, 2 }, System.Array.ConvertAll(Grid().GetTray().GetDiceGroups(), g => g.GetState().diceNumbers.Length));
+        foreach (string line in new[] { "drag 1 2 1", "click", "drag 0 4 2", "click", "drag 2 4 4", "step 5", "undo", "click" })
+        {
+            Command(line);
+        }
+        Assert.True(LevelManager.Instance.GetFTUECompeleted());
+    }
+
+    [Fact]
     public async System.Threading.Tasks.Task J17_ShufflingTheTutorialsEmptyTrayReturns()
     {
         Boot(false);
