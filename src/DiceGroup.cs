@@ -554,6 +554,9 @@ public class DiceGroup : BaseBehaviour
             case Shape.DOUBLE:
                 {
                     RotateDoubleDice(m_state.rotation + 1, true);
+                    // A quarter turn swaps the pair's width and height, as CreateDoubleDice sizes it.
+                    RectTransform rect = (RectTransform)transform;
+                    rect.sizeDelta = new Vector2(rect.sizeDelta.y, rect.sizeDelta.x);
                 }
                 break;
             case Shape.L_SHAPE:
@@ -743,12 +746,12 @@ public class DiceGroup : BaseBehaviour
                 break;
                 case 2:
                 {
-                    populatedSpaces.down = true;
+                    populatedSpaces.right = true;
                 }
                 break;
                 case 3:
                 {
-                    populatedSpaces.right = true;
+                    populatedSpaces.down = true;
                 }
                 break;
             }

@@ -333,6 +333,11 @@ public class DiceGroupTrayShuffle : DiceGroupTray
 
 	private void HandleRewardAdAvailability(bool available)
 	{
-		m_shuffleButton.interactable = available;
+		// Only the ad button follows availability, and not while a shuffle runs (the mask is on
+		// then); OnShuffleFinished reads it again.
+		if (!m_shuffleForCoins && !m_mask.enabled)
+		{
+			m_shuffleButton.interactable = available;
+		}
 	}
 }

@@ -48,7 +48,7 @@ public class FTUE : Core.Utils.BaseBehaviour
     private bool m_completed = true;
     /// <summary>
     /// Static so FreezeGameplay can be read without an instance. It stays set until a tutorial step
-    /// clears it.
+    /// clears it or the tutorial is destroyed.
     /// </summary>
     private static bool s_freezeGameplay = false;
     private Canvas m_killMe;
@@ -117,6 +117,7 @@ public class FTUE : Core.Utils.BaseBehaviour
         GameplayEvents.Undo -= HandleUndo;            
 
         GameplayEvents.EffectPressed -= HandleEffectPressed;
+        s_freezeGameplay = false;
     }
 
     protected override void Start()
@@ -133,8 +134,9 @@ public class FTUE : Core.Utils.BaseBehaviour
         {
             StartCoroutine(ShowEffectPopup(effectName));
 
-            // The block is marked seen at once, although the popup opens 0.2 s later. If a popup
-            // is already open, the block is not marked, so it is offered again next time.
+            // The block is marked seen at once; its popup opens 0.2 s later, once no other is
+            // open. If a popup is already open, the block is not marked, so it is offered again
+            // next time.
             Core.Utils.SaveDataManager.SetInt(SEEN_KEY + effectName, 1);
         }
     }
@@ -142,6 +144,8 @@ public class FTUE : Core.Utils.BaseBehaviour
     private IEnumerator ShowEffectPopup(string effectName)
     {
         yield return new WaitForSeconds(0.2f);
+        // Two unseen blocks on one level show one after the other.
+        yield return new WaitUntil(() => !m_newGridEffectPopUp.activeSelf);
 
         HandleEffectPressed(effectName);
     }

@@ -50,6 +50,11 @@ public class RotateTutorial : BaseBehaviour
     {
         base.OnDestroy();
         GameplayEvents.RotateTutorialTriggered -= RotateTutorialTriggered;
+        // A lesson cut short by a scene change leaves no handlers behind and is no longer active.
+        GameplayEvents.GridHasChanged -= HandleGridHasChanged;
+        GameplayEvents.TurnComplete   -= HandleTurnComplete;
+        GameplayEvents.PieceRotated   -= HandlePieceRotated;
+        s_isActive = false;
     }
 
     public static bool DoesMeetRotateTutorialConditions()

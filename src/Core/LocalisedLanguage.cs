@@ -146,9 +146,9 @@ namespace Core
                             finalValArr[i] = (string)valueArr[i];
 
                         }
-                        // Example: text {menu:{tips:[...]}} gives "menu.tips". A list at the top
-                        // level gets ".tips", because the dot is added even when fullKey is empty.
-                        m_arrays.Add(fullKey + "." + key, finalValArr);
+                        // Example: text {menu:{tips:[...]}} gives "menu.tips", and a list at the
+                        // top level keeps its plain name, "tips".
+                        m_arrays.Add(fullKey == string.Empty ? key : fullKey + "." + key, finalValArr);
                     }
                     else
                     {

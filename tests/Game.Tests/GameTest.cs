@@ -19,8 +19,8 @@ public abstract class GameTest : IDisposable
         Host.Reset();
         Core.Debugging.Debugger.CloseFileStream();
         Host.DataFolder = m_folder;
-        SetStatic(typeof(FTUE), "s_freezeGameplay", false);
         Core.Ads.AdsManager.s_noInternet = false;
+        Core.Ads.AdsManager.SetRewardAdAvailable(true);
         UnityEngine.Random.InitState(7);
     }
 

@@ -171,9 +171,16 @@ public class PlayTests : GameTest
         Assert.True(group.IsRotateAllowed());
         Command("tap 2");
         Assert.Equal(1, group.GetState().rotation);
+        // The turned pair answers a tap on the outer half of its upper dice.
+        Vector3 centre = group.transform.position;
+        Vector3 outer = centre + (group.GetComponentsInChildren<Dice>().OrderBy(d => d.transform.position.y).Last().transform.position - centre) * 1.8f;
+        Host.SetPointer(outer, true);
+        Host.SetPointer(outer, false);
+        Host.Step(30);
+        Assert.Equal(2, group.GetState().rotation);
         int undo = SaveDataManager.GetInt("current_undo", "-1", 0);
         DiceGroup.State saved = JsonUtility.FromJson<DiceGroup.State>(GamePlaySaveManager.GetString("tray_state_", "2-1" + undo, ""));
-        Assert.Equal(1, saved.rotation);
+        Assert.Equal(2, saved.rotation);
         Assert.True(saved.rotateEnabled);
     }
 
@@ -340,9 +347,27 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void J16_ATurnedPairThatMayNotTurnFitsItsOwnFootprint()
+    {
+        Start();
+        Put(0, Shape.SINGLE, 3);
+        DiceGroup pair = Put(1, Shape.DOUBLE, 3, 3);
+        Put(2, Shape.L_SHAPE, 3, 3, 3);
+        Command("rotate 1");
+        Command("tap 1");
+        Command("tap 1");
+        pair.DisableRotate();
+        Fill(0, 2, 3);
+        Command("drag 0 0 0");
+        Assert.Null(Popup);
+    }
+
+    [Fact]
     public void J17_ShuffleForCoinsStepsThePriceUpUntilTheShop()
     {
         Start();
+        Core.Ads.AdsManager.SetRewardAdAvailable(false);
+        Assert.True(Tray.transform.Find("ShuffleButton").GetComponent<Button>().interactable);
         const string key = "shuffle_coin_cost_index-1";
         Assert.Equal(new object[] { 30, "10" }, new object[] { Coins, Price });
         DiceGroup old = Slot(0);
@@ -396,6 +421,12 @@ public class PlayTests : GameTest
             Core.Ads.AdsManager.SetRewardAdAvailable(false);
             Assert.False(button.interactable);
             Core.Ads.AdsManager.SetRewardAdAvailable(true);
+            Assert.True(button.interactable);
+            Tray.OnShufflePressed();
+            Core.Ads.AdsManager.SetRewardAdAvailable(false);
+            Core.Ads.AdsManager.SetRewardAdAvailable(true);
+            Assert.False(button.interactable);
+            Host.Step(90);
             Assert.True(button.interactable);
 
             old = Slot(0);

@@ -53,6 +53,17 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
+    public void J20_LeavingTheTutorialUnfreezesTheNextLevel()
+    {
+        Boot(false);
+        Assert.True(FTUE.FreezeGameplay());
+        TensScreenManager.PushScreen(TensScreenManager.Screen.START_SCREEN, false);
+        Host.Step(1);
+        Command("play 0");
+        Assert.False(FTUE.FreezeGameplay());
+    }
+
+    [Fact]
     public async System.Threading.Tasks.Task J17_ShufflingTheTutorialsEmptyTrayReturns()
     {
         Boot(false);
@@ -101,8 +112,8 @@ public class TutorialTests : GameTest
         return new Vector2Int(-1, -1);
     }
 
-    [Fact]
-    public void J21_RotateTutorialSteps()
+    /// <summary>Three turns on level -1 with the lesson due; the third starts it.</summary>
+    private void BeginRotateLesson()
     {
         Boot();
         SaveDataManager.SetBool("ftue_rotate_completed", false);
@@ -111,6 +122,12 @@ public class TutorialTests : GameTest
         Command("drag 0 0 0");
         Command("drag 1 0 2");
         Command("drag 2 3 4");
+    }
+
+    [Fact]
+    public void J21_RotateTutorialSteps()
+    {
+        BeginRotateLesson();
         Transform tutorial = Object.FindObjectOfType<RotateTutorial>().transform;
         Assert.True(tutorial.Find("step0").gameObject.activeSelf);
         DiceGroup group = Grid().GetTray().GetDiceGroups()[0];
@@ -127,6 +144,16 @@ public class TutorialTests : GameTest
         Assert.True(tutorial.Find("step2").gameObject.activeSelf);
         Command("rotate-continue");
         Assert.False(tutorial.Find("step2").gameObject.activeSelf);
+        Assert.False(RotateTutorial.IsActive);
+    }
+
+    [Fact]
+    public void J21_ALessonCutShortLeavesNothingActive()
+    {
+        BeginRotateLesson();
+        Assert.True(RotateTutorial.IsActive);
+        TensScreenManager.PushScreen(TensScreenManager.Screen.START_SCREEN, false);
+        Host.Step(1);
         Assert.False(RotateTutorial.IsActive);
     }
 
