@@ -51,7 +51,7 @@ public class FTUE : Core.Utils.BaseBehaviour
     /// clears it or the tutorial is destroyed.
     /// </summary>
     private static bool s_freezeGameplay = false;
-    private Canvas m_killMe;
+    private Canvas m_highlightCanvas;
     private UI.UIAnimator m_animator;
     [SerializeField]
     private GameObject m_numberBlocker;
@@ -251,8 +251,8 @@ public class FTUE : Core.Utils.BaseBehaviour
 
         m_animator.PlayAnimation(ANIM_STEP1_1);
 
-        Transform firstGroup = m_secondTrayGroup.GetChild(0);
-        Dice[] dices = firstGroup.gameObject.GetComponentsInChildren<Dice>();
+        Transform secondGroup = m_secondTrayGroup.GetChild(0);
+        Dice[] dices = secondGroup.gameObject.GetComponentsInChildren<Dice>();
         for (int i = 0; i < dices.Length; i++)
         {
             // An overriding canvas at order 1 draws these dice above UI at the default order 0.
@@ -262,7 +262,7 @@ public class FTUE : Core.Utils.BaseBehaviour
             canvas.sortingOrder = 1;
             if (i == 0)
             {
-                m_killMe = canvas;
+                m_highlightCanvas = canvas;
             }
         }
 
@@ -348,7 +348,7 @@ public class FTUE : Core.Utils.BaseBehaviour
                 m_grid.DisableGrid(false);
                 // Removes the highlight canvas from the first die only; the other dice keep
                 // theirs.
-                Destroy(m_killMe);
+                Destroy(m_highlightCanvas);
                 m_animator.PlayAnimation(ANIM_STEP4_1);
                 break;
             }
@@ -366,8 +366,8 @@ public class FTUE : Core.Utils.BaseBehaviour
                 s_freezeGameplay = true;
                 m_tray.SetGroupDisabled(false, 2);
 
-                Transform firstGroup = m_thirdTrayGroup.GetChild(0);
-                Canvas canvas = firstGroup.gameObject.AddComponent<Canvas>();
+                Transform thirdGroup = m_thirdTrayGroup.GetChild(0);
+                Canvas canvas = thirdGroup.gameObject.AddComponent<Canvas>();
                 canvas.overrideSorting = true;
                 canvas.sortingOrder = 1;
 
@@ -417,8 +417,8 @@ public class FTUE : Core.Utils.BaseBehaviour
 
                 // Returns the third group to the tray from a fixed local position, so it can be
                 // placed again in the last step.
-                Transform firstGroup = m_thirdTrayGroup.GetChild(0);
-                DiceGroup diceGroup = firstGroup.gameObject.GetComponent<DiceGroup>();
+                Transform thirdGroup = m_thirdTrayGroup.GetChild(0);
+                DiceGroup diceGroup = thirdGroup.gameObject.GetComponent<DiceGroup>();
                 diceGroup.transform.localPosition = new Vector3(-102, 554, 0);
                 diceGroup.MoveBackToTray();
                 m_animator.PlayAnimation(ANIM_STEP7_1);

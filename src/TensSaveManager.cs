@@ -326,7 +326,7 @@ public class TensBootstrap : Core.Bootstrap
 {
     private const string PERMISSIONS_ASKED = "permissions_asked";
 
-    private static bool m_appQuitting = false;
+    private static bool s_appQuitting = false;
 
     long m_sessionStartTime = 0;
 
@@ -443,10 +443,10 @@ public class TensBootstrap : Core.Bootstrap
         {
             m_initList.Insert(initGameSettingsActionNumber, InitEveryplay);
         }
-        int mappingsShouldNowBeSet = m_initList.IndexOf(InitMappingsShouldNowBeSet);
-        if (mappingsShouldNowBeSet >= 0)
+        int mappingsActionNumber = m_initList.IndexOf(InitMappingsShouldNowBeSet);
+        if (mappingsActionNumber >= 0)
         {
-            m_initList.Insert(mappingsShouldNowBeSet, InitTensThemeManager);
+            m_initList.Insert(mappingsActionNumber, InitTensThemeManager);
         }
         int initThemeManagerActionNumber = m_initList.IndexOf(InitTensThemeManager);
         if(initThemeManagerActionNumber >= 0)
@@ -559,15 +559,15 @@ public class TensBootstrap : Core.Bootstrap
             // Check if we can send events
             AnalyticUAEvents.EndYTimeSpentInXHours();
 
-            long m_sessionEndTime = Date.GetEpochTimeMills();
+            long sessionEndTime = Date.GetEpochTimeMills();
 
-            if((m_sessionEndTime - m_sessionStartTime) > 1000)
+            if((sessionEndTime - m_sessionStartTime) > 1000)
             {
                 // Send normal analytics
                 Dispatcher.Param[] data = new Dispatcher.Param[3];
                 data[0] = new Dispatcher.Param() { name = "start_time", value = m_sessionStartTime };
-                data[1] = new Dispatcher.Param() { name = "end_time", value = m_sessionEndTime };
-                data[2] = new Dispatcher.Param() { name = "session_length", value = m_sessionEndTime - m_sessionStartTime };
+                data[1] = new Dispatcher.Param() { name = "end_time", value = sessionEndTime };
+                data[2] = new Dispatcher.Param() { name = "session_length", value = sessionEndTime - m_sessionStartTime };
                 Dispatcher.SendEvent("session_length", data);
             }
             Handler.FlushSession();
@@ -603,12 +603,12 @@ public class TensBootstrap : Core.Bootstrap
 
     public static bool IsAppQuitting()
     {
-        return m_appQuitting;
+        return s_appQuitting;
     }
 
     private void OnApplicationQuit()
     {
-        m_appQuitting = true;
+        s_appQuitting = true;
         if (FacebookAuth.IsSwapAccountPopupPresent)
         {
             // Just blindly try to log out incase we are switching accounts.

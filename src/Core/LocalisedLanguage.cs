@@ -107,7 +107,7 @@ namespace Core
 
             public void ParseJsonData(Hashtable expandData)
             {
-                Hashtable tmp = expandData["text"] as Hashtable;
+                Hashtable textTable = expandData["text"] as Hashtable;
                 // The unboxing cast needs a boxed int exactly; a boxed long or double throws.
                 m_version = (int)expandData["version"];
                 m_id = (string)expandData["locale"];
@@ -116,7 +116,7 @@ namespace Core
                 m_strings = new Dictionary<string, object>();
                 // The following function will go recursively through all sub HashTables
                 // to arrive at a recursive dictionary class.
-                ParseRecursive(tmp, m_strings);                  
+                ParseRecursive(textTable, m_strings);                  
             }
             
 

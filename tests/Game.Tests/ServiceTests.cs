@@ -87,7 +87,7 @@ public class ServiceTests : GameTest
         }
         finally
         {
-            SetStatic(typeof(TensBootstrap), "m_appQuitting", false);
+            SetStatic(typeof(TensBootstrap), "s_appQuitting", false);
         }
     }
 

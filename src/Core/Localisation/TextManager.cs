@@ -25,7 +25,7 @@ namespace Core.Localisation
                 s_language = new LocalisedLanguage();
                 using (JsonDocument document = JsonDocument.Parse(file.text))
                 {
-                    s_language.ParseJsonData((Hashtable)ToTable(document.RootElement));
+                    s_language.ParseJsonData((Hashtable)ToPlainValue(document.RootElement));
                 }
             }
             return s_language.GetString(key);
@@ -35,7 +35,7 @@ namespace Core.Localisation
         /// The language file's JSON in the shape ParseJsonData reads: tables, lists, texts and
         /// whole numbers as int.
         /// </summary>
-        private static object ToTable(JsonElement element)
+        private static object ToPlainValue(JsonElement element)
         {
             switch (element.ValueKind)
             {
@@ -43,14 +43,14 @@ namespace Core.Localisation
                     Hashtable table = new Hashtable();
                     foreach (JsonProperty property in element.EnumerateObject())
                     {
-                        table[property.Name] = ToTable(property.Value);
+                        table[property.Name] = ToPlainValue(property.Value);
                     }
                     return table;
                 case JsonValueKind.Array:
                     ArrayList list = new ArrayList();
                     foreach (JsonElement item in element.EnumerateArray())
                     {
-                        list.Add(ToTable(item));
+                        list.Add(ToPlainValue(item));
                     }
                     return list;
                 case JsonValueKind.Number:

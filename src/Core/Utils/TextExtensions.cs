@@ -13,15 +13,15 @@ namespace Core.Utils
         /// </summary>
         public static void ArabicLeftCarriageReturn(this Text obj, string text)
         {
-			bool b=false;
+			bool isArabic=false;
 			if (!string.IsNullOrEmpty (text)) {
 				if (Application.isPlaying) {
 					if(MonoSingleton<DeviceSettingsManager>.Instance.Settings.GetLanguageCode().StartsWith("ar"))
-						b=true;
+						isArabic=true;
 				}
 			}
 
-			if(b)
+			if(isArabic)
 			{
 				
 				string[] words = text.Split(' ');
