@@ -165,10 +165,9 @@ public class DiceGroup : BaseBehaviour
             //moving
             Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             pos.z = 0;
-            RectTransform rT = (RectTransform)transform;
             // Holds the piece 0.75 of a cell above the touch point. lossyScale turns the cell
             // height from layout units into world units.
-            transform.position = pos + new Vector3(0, m_cellSize.y * rT.lossyScale.y * 0.75f, 0);
+            transform.position = pos + new Vector3(0, m_cellSize.y * transform.lossyScale.y * 0.75f, 0);
         }
         else if (m_home && IsRotating()) //rotating home
         {
@@ -209,13 +208,11 @@ public class DiceGroup : BaseBehaviour
             bool success = true;
             for (int i = 0; i < m_dice.Count; ++i)
             {
-                RectTransform rect = (RectTransform)m_dice[i].transform;
-                Vector3 center = transform.position;
                 Vector3 diceOffset = m_dice[i].transform.position - transform.position;
                 // Undoes the group's own scale so a shrunk group is tested at full size. With
                 // localScale.x 0.5, a die 0.3 units from the centre is tested 0.6 units away.
                 float adjustmentScale = 1.0f / transform.localScale.x;
-                GridPiece piece = m_grid.IsPointOverGridPiece(center + (diceOffset * adjustmentScale));
+                GridPiece piece = m_grid.IsPointOverGridPiece(transform.position + (diceOffset * adjustmentScale));
 
                 if (piece == null)
                 {
@@ -515,7 +512,7 @@ public class DiceGroup : BaseBehaviour
 
         // A 90 degree turn swaps width and height, and Abs drops the sign the turn adds. Cell 100
         // and spacing 10 give 220 by 110, or 110 by 220 when turned.
-        Vector2 size = (Vector2)(quat * new Vector2((m_cellSize.x + m_spacing) * 2, (m_cellSize.y + m_spacing)));
+        Vector2 size = quat * new Vector2((m_cellSize.x + m_spacing) * 2, (m_cellSize.y + m_spacing));
         rect.sizeDelta = new Vector2(Mathf.Abs(size.x), Mathf.Abs(size.y));
 
         // Used only by animated rotations, which write target positions here instead of moving the

@@ -192,11 +192,10 @@ public class DiceGroupTray : BaseBehaviour
 
 		if (m_diceGroups.Count == 0 && !FTUE.FreezeGameplay()) {
 			TensGameSettings settings = TensGameSettingsManager.Instance.GetGameSettings();
-			bool undoExploit = settings.undoExploit;
 			// Undo saves a full tray under -1. Placing everything again brings back those same
 			// pieces instead of new ones. The -1 entries are then erased so this happens only
 			// once.
-			if ((!undoExploit) && LoadTray(-1)) {
+			if (!settings.undoExploit && LoadTray(-1)) {
 				for (int i = 0; i < m_spawnPoints.Length; ++i) {
 					GamePlaySaveManager.SetString("tray_state_", i.ToString() + MonoSingleton<LevelManager>.Instance.GetLevelNumber () + "-1", string.Empty);
 				}

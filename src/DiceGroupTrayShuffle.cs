@@ -117,9 +117,7 @@ public class DiceGroupTrayShuffle : DiceGroupTray
 			TensServerObjects.TensGameSettings settings = TensGameSettingsManager.Instance.GetGameSettings();
 			// Kept in a field so the shuffled event reports the price actually paid.
 			m_coinsCost = settings.softCurrencySettings.shuffleCoinCosts[m_shuffleCostIndex];
-			int bankBalanceForItemType = MonoSingleton<BankManager>.Instance.GetCurrencyBalance(c_itemId);
-
-			if (bankBalanceForItemType >= m_coinsCost)
+			if (MonoSingleton<BankManager>.Instance.GetCurrencyBalance(c_itemId) >= m_coinsCost)
 			{
 				MonoSingleton<MutationHistoryManager>.Instance.DoBankTransaction(c_itemId, -m_coinsCost, "Shuffle");
 				ShuffleTray();
@@ -206,12 +204,12 @@ public class DiceGroupTrayShuffle : DiceGroupTray
 		ShuffleTray tray = Instantiate(m_shuffleTrayPrefab, m_shuffleTrayContainer, false);
 		RectTransform[] spawnPoints = tray.GetSpawnPoints();
 		// This is the piece count before the shuffle, as reported by the shuffled event.
-		m_numDice = m_diceGroups.ToArray().Length;
+		m_numDice = m_diceGroups.Count;
 
 		m_diceGroups.Clear();
 		for (int i = 0; i < m_spawnPoints.Length; ++i)
 		{
-			if ((bool)m_spawnPoints[i].GetComponentInChildren<DiceGroup>())
+			if (m_spawnPoints[i].GetComponentInChildren<DiceGroup>())
 			{
 				DiceGroup diceGroup = Instantiate(m_diceGroupPrefab, spawnPoints[i], false);
 				diceGroup.SetShuffleScaleEnabled(m_shuffleScaleEnabled);
@@ -273,7 +271,7 @@ public class DiceGroupTrayShuffle : DiceGroupTray
 			RectTransform[] spawnPoints = tray.GetSpawnPoints();
 			for (int i = 0; i < m_spawnPoints.Length; ++i)
 			{
-				if ((bool)m_spawnPoints[i].GetComponentInChildren<DiceGroup>())
+				if (m_spawnPoints[i].GetComponentInChildren<DiceGroup>())
 				{
 					DiceGroup diceGroup = Instantiate(m_diceGroupPrefab, spawnPoints[i], false);
 					diceGroup.SetShuffleScaleEnabled(m_shuffleScaleEnabled);

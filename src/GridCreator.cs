@@ -224,7 +224,7 @@ public class GridCreator : BaseBehaviour
         return begun;
     }
 
-    public void OnEffectEnded(GridPiece piece)
+    public void OnEffectEnded()
     {
         // A block that ended may have moved a dice onto another block's cell.
         m_checkEffects = true;

@@ -250,7 +250,7 @@ public class GridPiece : BaseBehaviour
 
     public void OnEffectEnded()
     {
-        m_grid.OnEffectEnded(this);
+        m_grid.OnEffectEnded();
     }
 
     /// <summary>

@@ -213,8 +213,7 @@ public class TensSaveManager : EvrarioSaveDataManager
             // Purchase dice, store as inventory items
             for (int i = 0; i < productNames.Length; i++)
             {
-                string strippedKey = productEnumNames[i];
-                string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(strippedKey)));
+                string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(productEnumNames[i])));
 
                 if (PlayerPrefs.GetInt(hash, 0) == 1 || SaveDataManager.GetInt(hash, 0) == 1)
                 {
@@ -235,8 +234,7 @@ public class TensSaveManager : EvrarioSaveDataManager
 
             for (int i = 0; i < expertEnumNames.Length; i++)
             {
-                string strippedKey = expertEnumNames[i];
-                string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(strippedKey)));
+                string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(expertEnumNames[i])));
 
                 if (PlayerPrefs.GetInt(hash, 0) == 1 || SaveDataManager.GetInt(hash, 0) == 1)
                 {
@@ -261,8 +259,7 @@ public class TensSaveManager : EvrarioSaveDataManager
 
             for (int i = 0; i < noAdsEnumNames.Length; i++)
             {
-                string strippedKey = noAdsEnumNames[i];
-                string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(strippedKey)));
+                string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(noAdsEnumNames[i])));
 
                 if (PlayerPrefs.GetInt(hash, 0) == 1 || SaveDataManager.GetInt(hash, 0) == 1)
                 {
@@ -284,15 +281,13 @@ public class TensSaveManager : EvrarioSaveDataManager
             }
 
             // Special Offer 1
-            string specialOffer1EnumKey = "SPECIAL_OFFER_1";
-            string specialOffer1Hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(specialOffer1EnumKey)));
+            string specialOffer1Hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes("SPECIAL_OFFER_1")));
             if (PlayerPrefs.GetInt(specialOffer1Hash, 0) == 1 || SaveDataManager.GetInt(specialOffer1Hash, 0) == 1)
             {
                 // Wipe
                 PlayerPrefs.SetInt(specialOffer1Hash, 0);
                 SaveDataManager.SetInt(specialOffer1Hash, 0);
-                Product product = null;
-                product = ProductManager.Instance.GetProductWithClientID("tens_special_offer_1");
+                Product product = ProductManager.Instance.GetProductWithClientID("tens_special_offer_1");
                 if(product != null)
                 {
                     InventoryItemManager.Instance.PurchaseInventoryItemsFromProduct(product);
@@ -300,15 +295,13 @@ public class TensSaveManager : EvrarioSaveDataManager
             }
 
             // Special Offer 2
-            string specialOffer2EnumKey = "SPECIAL_OFFER_2";
-            string specialOffer2Hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(specialOffer2EnumKey)));
+            string specialOffer2Hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes("SPECIAL_OFFER_2")));
             if (PlayerPrefs.GetInt(specialOffer2Hash, 0) == 1 || SaveDataManager.GetInt(specialOffer2Hash, 0) == 1)
             {
                 // Wipe
                 PlayerPrefs.SetInt(specialOffer2Hash, 0);
                 SaveDataManager.SetInt(specialOffer2Hash, 0);
-                Product product = null;
-                product = ProductManager.Instance.GetProductWithClientID("tens_special_offer_2");
+                Product product = ProductManager.Instance.GetProductWithClientID("tens_special_offer_2");
                 if(product != null)
                 {
                     InventoryItemManager.Instance.PurchaseInventoryItemsFromProduct(product);
@@ -369,8 +362,7 @@ public class TensBootstrap : Core.Bootstrap
 
     protected override void InitSaveDataManager()
     {
-        TensSaveManager manager = TensSaveManager.Instance;
-        manager.Touch();
+        TensSaveManager.Instance.Touch();
     }
 
     protected override void InitProductManager()
@@ -401,8 +393,7 @@ public class TensBootstrap : Core.Bootstrap
 
     private void InitLevelManager()
     {
-        var manager = LevelManager.Instance;
-        manager.Touch();
+        LevelManager.Instance.Touch();
     }
 
     protected override void InitAdsCanShowInterstitial()
@@ -464,8 +455,7 @@ public class TensBootstrap : Core.Bootstrap
 
     private void InitLivesManager()
     {
-        var manager = LivesManager.Instance;
-        manager.Touch();
+        LivesManager.Instance.Touch();
     }
 
     private void InitTensThemeManager()
@@ -478,38 +468,32 @@ public class TensBootstrap : Core.Bootstrap
 
     private void InitNoAdsWithPurchaseManager()
     {
-        var manager = NoAdsWithPurchaseManager.Instance;
-        manager.Touch();
+        NoAdsWithPurchaseManager.Instance.Touch();
     }
 
     private void InitMutationHistoryManager()
     {
-        var manager = MutationHistoryManager.Instance;
-        manager.Touch();
+        MutationHistoryManager.Instance.Touch();
     }
 
     private void InitBankManager()
     {
-        BankManager manager = BankManager.Instance;
-        manager.Touch();
+        BankManager.Instance.Touch();
     }
 
     private void InitGameSettingsUtils()
     {
-        GameSettingsUtils manager = GameSettingsUtils.Instance;
-        manager.Touch();
+        GameSettingsUtils.Instance.Touch();
     }
 
     private void InitEveryplay()
     {
-        EveryplayManager manager = EveryplayManager.Instance;
-        manager.Touch();
+        EveryplayManager.Instance.Touch();
     }
 
     private void InitFullScreenLoading()
     {
-        FullScreenLoading manager = FullScreenLoading.Instance;
-        manager.Touch();
+        FullScreenLoading.Instance.Touch();
     }
 
 
@@ -531,8 +515,7 @@ public class TensBootstrap : Core.Bootstrap
         SaveDataManager.SetInt("xmas_competition_sessions_since_stats", xmasCompetitionSessionsSinceStats + 1);
         if (!SaveDataManager.GetBool("bank_currency_gift_registration", false))
         {
-            StartingCoins manager = StartingCoins.Instance;
-            manager.Touch();
+            StartingCoins.Instance.Touch();
         }
 
         InitLivesManager();

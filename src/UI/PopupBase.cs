@@ -1,6 +1,5 @@
 using System;
 using Core.Utils;
-using Evrario.Utils;
 using UnityEngine;
 
 /// <summary>
@@ -40,15 +39,10 @@ public class PopupCoinShop : PopupBase
     [SerializeField]
     private GameObject m_outOfCoinsTitle;
 
-    private State m_state;
-    private string m_location;
-
     public void Init(State state, string location)
     {
-        m_state = state;
-        m_location = location;
-        m_outOfCoinsTitle.SetActive(m_state == State.OUT_OF_COINS);
-        Core.Analytics.Dispatcher.SendEvent("coin_shop_shown", "location", m_location);
+        m_outOfCoinsTitle.SetActive(state == State.OUT_OF_COINS);
+        Core.Analytics.Dispatcher.SendEvent("coin_shop_shown", "location", location);
     }
 }
 

@@ -253,7 +253,7 @@ public class PlayTests : GameTest
     {
         Start();
         Put(0, Shape.SINGLE, 5);
-        DiceGroup second = Put(1, Shape.SINGLE, 5);
+        Put(1, Shape.SINGLE, 5);
         Put(2, Shape.SINGLE, 2);
         Command("drag 0 0 0");
         Command("drag 1 1 0");

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using Core.Notifications;
-using UnityEngine;
 
 namespace Core.Utils
 {
