@@ -24,11 +24,11 @@ public class Dice : BaseBehaviour {
         /// </summary>
         public int AsShapeType() {
             switch ( shape ) {
-                case 0:                     // straight
+                case (int)DiceGroup.Shape.SINGLE:
                     return shape;
-                case 1:                     // square
+                case (int)DiceGroup.Shape.DOUBLE:
                     return shape;
-                case 2:                     // L piece
+                case (int)DiceGroup.Shape.L_SHAPE:
                     return shape + rotation;
                 case 3:                     // S tile
                     return shape + rotation + 1;

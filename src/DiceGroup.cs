@@ -357,10 +357,10 @@ public class DiceGroup : BaseBehaviour
         float[] modifiedProbability = (new List<float>(level.shapeProbabilities)).ToArray();
         if (settings.livesSettings.enabled && Core.Utils.MonoSingleton<LevelManager>.Instance.GetLevelNumber() >= 0)
         {
-            // Index 2 is L_SHAPE. With 0.2, multiplier 0.5 and difficulty 2, the chance becomes
-            // 0.4. A negative product can push it below zero, hence the clamp.
-            modifiedProbability[2] += (modifiedProbability[2] * settings.livesSettings.difficultyMultiplierL * Core.Utils.MonoSingleton<LivesManager>.Instance.GetDifficulty());
-            modifiedProbability[2] = Mathf.Max(0.0f, modifiedProbability[2]);
+            // With 0.2, multiplier 0.5 and difficulty 2, the L chance becomes 0.4. A negative
+            // product can push it below zero, hence the clamp.
+            modifiedProbability[(int)Shape.L_SHAPE] += (modifiedProbability[(int)Shape.L_SHAPE] * settings.livesSettings.difficultyMultiplierL * Core.Utils.MonoSingleton<LivesManager>.Instance.GetDifficulty());
+            modifiedProbability[(int)Shape.L_SHAPE] = Mathf.Max(0.0f, modifiedProbability[(int)Shape.L_SHAPE]);
         }
         //dynamic difficulty LShapes
         if (settings.dynamicDifficulty.enabled && Core.Utils.MonoSingleton<LevelManager>.Instance.GetLevelNumber() == -1) //infinite mode
@@ -371,7 +371,7 @@ public class DiceGroup : BaseBehaviour
             {
                 if(m_grid.GetScore() > settings.dynamicDifficulty.levels[i].scoreThreshold)
                 {
-                    modifiedProbability[2] = settings.dynamicDifficulty.levels[i].shapeL;
+                    modifiedProbability[(int)Shape.L_SHAPE] = settings.dynamicDifficulty.levels[i].shapeL;
                 }
             }
         }
