@@ -32,7 +32,7 @@ public class BlockTests : GameTest
     }
 
     [Fact]
-    public void J19_NumberBlockerCountsAndBlockerTakesNoDice()
+    public void NumberBlockerCountsAndBlockerTakesNoDice()
     {
         GridCreator grid = Play(0);
         Single(grid, 4);
@@ -42,7 +42,7 @@ public class BlockTests : GameTest
     }
 
     [Fact]
-    public void J19_BurnRemovesTheDice()
+    public void BurnRemovesTheDice()
     {
         GridCreator grid = Play(1);
         Single(grid, 4);
@@ -52,7 +52,7 @@ public class BlockTests : GameTest
     }
 
     [Fact]
-    public void J19_RerollGivesTheRolledNumberAndUndoRepeatsIt()
+    public void RerollGivesTheRolledNumberAndUndoRepeatsIt()
     {
         GridCreator grid = Play(1);
         Single(grid, 4);
@@ -67,7 +67,7 @@ public class BlockTests : GameTest
     }
 
     [Fact]
-    public void J19_ShifterMovesTheDiceOneCell()
+    public void ShifterMovesTheDiceOneCell()
     {
         GridCreator grid = Play(2);
         Single(grid, 4);
@@ -77,7 +77,7 @@ public class BlockTests : GameTest
     }
 
     [Fact]
-    public void J19_WarpMovesTheDiceAndUndoRepeatsTheTarget()
+    public void WarpMovesTheDiceAndUndoRepeatsTheTarget()
     {
         GridCreator grid = Play(2);
         Single(grid, 4);
@@ -99,7 +99,7 @@ public class BlockTests : GameTest
     }
 
     [Fact]
-    public void J19_NewBlockPopupShowsOncePerKind()
+    public void NewBlockPopupShowsOncePerKind()
     {
         Boot();
         Command("play 1");

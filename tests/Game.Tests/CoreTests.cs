@@ -18,7 +18,7 @@ public class CoreTests : GameTest
     }
 
     [Fact]
-    public void J6_LanguageAnswersDottedKeysAndLists()
+    public void LanguageAnswersDottedKeysAndLists()
     {
         LocalisedLanguage language = Parse();
         Assert.Equal("Tens", language.GetString("menu.title"));
@@ -29,7 +29,7 @@ public class CoreTests : GameTest
     }
 
     [Fact]
-    public void J6_TextManagerReadsTheLanguageFile()
+    public void TextManagerReadsTheLanguageFile()
     {
         Assert.Equal("OK", TextManager.Get("Android.Okay"));
     }
@@ -42,7 +42,7 @@ public class CoreTests : GameTest
     }
 
     [Fact]
-    public void J7_ArabicWrapTakesLinesFromTheEnd()
+    public void ArabicWrapTakesLinesFromTheEnd()
     {
         DeviceSettingsManager.s_languageCode = "ar";
         try
@@ -58,7 +58,7 @@ public class CoreTests : GameTest
     }
 
     [Fact]
-    public void J7_OtherLanguagesSetTheTextUnchanged()
+    public void OtherLanguagesSetTheTextUnchanged()
     {
         Text text = Label(150);
         text.ArabicLeftCarriageReturn("aaaa bbbb cccc dddd eeee ffff");
@@ -66,7 +66,7 @@ public class CoreTests : GameTest
     }
 
     [Fact]
-    public void J8_NotificationRoundTripsAndEventsReachSubscribers()
+    public void NotificationRoundTripsAndEventsReachSubscribers()
     {
         Notification copy = new Notification(new Notification("coins", "shop").GetHashtable());
         Assert.Equal("coins", copy.item);

@@ -83,7 +83,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J10_NewPiecesFollowTheLevelWeights()
+    public void NewPiecesFollowTheLevelWeights()
     {
         Start();
         Level.numberProbabilities = new float[] { 0, 0, 0, 0, 1, 0, 0 };
@@ -98,7 +98,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J10_LivesAndDynamicDifficultyShiftTheWeights()
+    public void LivesAndDynamicDifficultyShiftTheWeights()
     {
         Start();
         Dice dice = Slot(0).GetComponentInChildren<Dice>();
@@ -124,7 +124,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J10_ForcedDieIsNumberedUntilBlankPiecesAreAllowed()
+    public void ForcedDieIsNumberedUntilBlankPiecesAreAllowed()
     {
         Start();
         Dice dice = Slot(0).GetComponentInChildren<Dice>();
@@ -140,7 +140,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J11_DraggedPieceLandsOnFreeCellsOrFliesBack()
+    public void DraggedPieceLandsOnFreeCellsOrFliesBack()
     {
         Start();
         Put(0, Shape.DOUBLE, 2, 5);
@@ -161,7 +161,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J12_UnlockedPieceRotatesOnTapAndTheTraySavesIt()
+    public void UnlockedPieceRotatesOnTapAndTheTraySavesIt()
     {
         Start();
         DiceGroup group = Put(2, Shape.DOUBLE, 1, 2);
@@ -185,7 +185,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J13_ExactlyTenClearsTheLineAndScores()
+    public void ExactlyTenClearsTheLineAndScores()
     {
         Start();
         Put(0, Shape.SINGLE, 4);
@@ -204,7 +204,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J13_CounterColourFollowsTheTotalBand()
+    public void CounterColourFollowsTheTotalBand()
     {
         Start();
         Color[] bands = ThemeManager.Instance.GetBubbleColours().colours;
@@ -225,7 +225,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J14_TrayRefillsRestartsAndIsDisabledAtGameOver()
+    public void TrayRefillsRestartsAndIsDisabledAtGameOver()
     {
         Start();
         for (int i = 0; i < 3; i++) Put(i, Shape.SINGLE, 1);
@@ -249,7 +249,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J15_UndoRestoresTheTurnOnceAndTheGameResumes()
+    public void UndoRestoresTheTurnOnceAndTheGameResumes()
     {
         Start();
         Put(0, Shape.SINGLE, 5);
@@ -284,7 +284,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J15_UndoBeforeAnyTurnLeavesTheShuffledTray()
+    public void UndoBeforeAnyTurnLeavesTheShuffledTray()
     {
         Start();
         Command("shuffle");
@@ -307,7 +307,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J16_NoMovesOffersABombThatClearsTheClickedRow()
+    public void NoMovesOffersABombThatClearsTheClickedRow()
     {
         NoMovesLeft();
         Command("popup 1");
@@ -320,7 +320,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J16_DecliningTheBombEndsTheGameAndRestarts()
+    public void DecliningTheBombEndsTheGameAndRestarts()
     {
         NoMovesLeft();
         Command("popup 0");
@@ -336,7 +336,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J16_AGameLeftWithNoMovesOffersTheBombWhenResumed()
+    public void AGameLeftWithNoMovesOffersTheBombWhenResumed()
     {
         NoMovesLeft();
         Host.Reset();
@@ -347,7 +347,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J16_ATurnedPairThatMayNotTurnFitsItsOwnFootprint()
+    public void ATurnedPairThatMayNotTurnFitsItsOwnFootprint()
     {
         Start();
         Put(0, Shape.SINGLE, 3);
@@ -363,7 +363,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J17_ShuffleForCoinsStepsThePriceUpUntilTheShop()
+    public void ShuffleForCoinsStepsThePriceUpUntilTheShop()
     {
         Start();
         Core.Ads.AdsManager.SetRewardAdAvailable(false);
@@ -389,7 +389,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J17_ShuffleNeverDealsAGameOverTray()
+    public void ShuffleNeverDealsAGameOverTray()
     {
         Start();
         Fill(12);
@@ -400,7 +400,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void J18_ShuffleForAnAdConfirmsFirstAndNeedsInternet()
+    public void ShuffleForAnAdConfirmsFirstAndNeedsInternet()
     {
         Boot(true);
         Settings.shuffleSettings.usesCoins = false;

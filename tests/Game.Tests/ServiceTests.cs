@@ -25,7 +25,7 @@ public class ServiceTests : GameTest
     void Reboot() { Host.Reset(); Boot(true); }
 
     [Fact]
-    public void J1_FirstBootOpensLevelMinusOneAndCountsOneSession()
+    public void FirstBootOpensLevelMinusOneAndCountsOneSession()
     {
         Boot(false);
         Assert.StartsWith("GameplayScreen", ScreenName());
@@ -36,7 +36,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J1_ReturningBootOpensStartAndAsksAndGiftsOnce()
+    public void ReturningBootOpensStartAndAsksAndGiftsOnce()
     {
         Boot(true);
         Reboot();
@@ -48,7 +48,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J2_PauseSendsSessionLengthAndFlushes()
+    public void PauseSendsSessionLengthAndFlushes()
     {
         Boot(true);
         Host.SendApplicationPause(false);
@@ -68,7 +68,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J2_ResumeShowsTheDailyBonusOnceAndQuitMarksQuitting()
+    public void ResumeShowsTheDailyBonusOnceAndQuitMarksQuitting()
     {
         Boot(true);
         Assert.Equal(0, DailyBonuses());
@@ -92,7 +92,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J3_ValuesPersistAcrossRunsInTheirBuckets()
+    public void ValuesPersistAcrossRunsInTheirBuckets()
     {
         Boot(true);
         SaveDataManager.SetString(BucketTheme.SELECTED_THEME_KEY, "dark");
@@ -107,7 +107,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J3_SameVersionKeepsTheVersionCount()
+    public void SameVersionKeepsTheVersionCount()
     {
         Boot(true);
         Reboot();
@@ -116,7 +116,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J3_NewVersionResetsOnlyTheVersionCount()
+    public void NewVersionResetsOnlyTheVersionCount()
     {
         Boot(true);
         Host.Reset();
@@ -127,7 +127,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J4_OldPurchasesBecomeMarketItemsOnce()
+    public void OldPurchasesBecomeMarketItemsOnce()
     {
         string hash = Convert.ToBase64String(new HMACSHA256(Encoding.ASCII.GetBytes(Host.DeviceId)).ComputeHash(Encoding.ASCII.GetBytes("DICE_TWO")));
         PlayerPrefs.SetInt(hash, 1);
@@ -147,7 +147,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J5_UndoAdsBlockedByNoAdsWhenTheSettingSaysSo()
+    public void UndoAdsBlockedByNoAdsWhenTheSettingSaysSo()
     {
         Boot(true);
         Assert.False(TensGameSettingsManager.Instance.ShouldBlockUndoAds());
@@ -158,7 +158,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J5_BombAdsBlockedByNoAdsOrFreeAdTime()
+    public void BombAdsBlockedByNoAdsOrFreeAdTime()
     {
         Boot(true);
         TensGameSettingsManager manager = TensGameSettingsManager.Instance;
@@ -176,7 +176,7 @@ public class ServiceTests : GameTest
     static string[] Vibrations(string log) => log.Split('\n').Where(l => l.Contains("Vibrate ")).Select(l => l.Substring(l.IndexOf("Vibrate ") + 8).Trim()).ToArray();
 
     [Fact]
-    public void J9_HapticTriggerReachesEachHaptic()
+    public void HapticTriggerReachesEachHaptic()
     {
         HapticTrigger trigger = new GameObject("Haptics").AddComponent<HapticTrigger>();
         foreach (HapticFeedbackManager.Type type in Enum.GetValues<HapticFeedbackManager.Type>())
@@ -188,7 +188,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J9_DragVibratesOnPickUpAndPlace()
+    public void DragVibratesOnPickUpAndPlace()
     {
         Boot(true);
         Command("play -1");

@@ -10,7 +10,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J20_FirstPlayTutorialRunsToCompletion()
+    public void FirstPlayTutorialRunsToCompletion()
     {
         Boot(false);
         Command("drag 0 0 0");
@@ -33,7 +33,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J20_ATutorialLeftPartWayBeginsAgainAndRunsToItsEnd()
+    public void ATutorialLeftPartWayBeginsAgainAndRunsToItsEnd()
     {
         Boot(false);
         Command("drag 1 2 1");
@@ -53,7 +53,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J20_LeavingTheTutorialUnfreezesTheNextLevel()
+    public void LeavingTheTutorialUnfreezesTheNextLevel()
     {
         Boot(false);
         Assert.True(FTUE.FreezeGameplay());
@@ -64,7 +64,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public async System.Threading.Tasks.Task J17_ShufflingTheTutorialsEmptyTrayReturns()
+    public async System.Threading.Tasks.Task ShufflingTheTutorialsEmptyTrayReturns()
     {
         Boot(false);
         Command("drag 1 2 1");
@@ -77,7 +77,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J21_RotateTutorialConditions()
+    public void RotateTutorialConditions()
     {
         Boot();
         Command("play -1");
@@ -125,7 +125,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J21_RotateTutorialSteps()
+    public void RotateTutorialSteps()
     {
         BeginRotateLesson();
         Transform tutorial = Object.FindObjectOfType<RotateTutorial>().transform;
@@ -148,7 +148,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J21_ALessonCutShortLeavesNothingActive()
+    public void ALessonCutShortLeavesNothingActive()
     {
         BeginRotateLesson();
         Assert.True(RotateTutorial.IsActive);
@@ -158,7 +158,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J22_UpgradeMessageOpensTheLinkAndTheChallengeScreen()
+    public void UpgradeMessageOpensTheLinkAndTheChallengeScreen()
     {
         Boot();
         Command("play -1");
